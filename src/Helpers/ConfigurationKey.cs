@@ -1,0 +1,11 @@
+namespace FingerprintReader.Helpers
+{
+    public enum ConfigurationKey
+    {
+        Email = 0,
+        Token,
+
+        MainFormTop,
+        MainFormLeft,
+    }
+}
