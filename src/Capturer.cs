@@ -139,7 +139,7 @@ namespace FingerprintReader
 
             SetStatus("Vingerafdruk apparaat gevonden");
 
-            if (OpenReader() && StartCapture())
+            if (OpenReader() && GetStatus() && StartCapture())
             {
                 SetStatus("Vingerafdruk apparaat is gereed. Plaats uw vinger...");
             }

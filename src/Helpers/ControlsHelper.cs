@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace FingerprintReader.Helpers
 {
-    public class ControlsHelper
+    public static class ControlsHelper
     {
         public static void HandleWindowButtons(Button btnClose, Button btnMaximize, Button btnRestore, Button btnMinimize, bool closeActionIsApplicationExit = false)
         {
@@ -63,7 +63,7 @@ namespace FingerprintReader.Helpers
             };
         }
 
-        public static List<T> GetControlsOfType<T>(Control parent, bool recursive = true) where T : Control
+        public static List<T> GetControlsOfType<T>(this Control parent, bool recursive = true) where T : Control
         {
             var list = new List<T>();
 
