@@ -77,7 +77,13 @@ namespace FingerprintReader
 
         private void pbFinger_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-
+            // A print loaded from a file takes the place of a captured one.
+            if (fileOpen.ShowDialog() == DialogResult.OK)
+            {
+                currentBitmap = ImageHelper.LoadImage(fileOpen.FileName);
+                pbFinger.Image = new Bitmap(currentBitmap, pbFinger.Size);
+                StartInit();
+            }
         }
 
         private void lblStatus_MouseDoubleClick(object sender, MouseEventArgs e)
