@@ -99,7 +99,7 @@ namespace FingerprintReader.Tests
             var chosen = false;
             return () =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().Namespace == "System.Windows.Forms");
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
                 if (dialog == null)
                 {
                     return chosen;
