@@ -30,6 +30,19 @@ namespace FingerprintReader.Helpers
         }
 
         /// <summary>
+        /// Reads back a value that Encrypt made, as the server does.
+        /// </summary>
+        public static string Decrypt(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return string.Empty;
+            }
+
+            return Encoding.UTF8.GetString(Decrypt(Convert.FromBase64String(value), string.Empty));
+        }
+
+        /// <summary>
         /// Encrypts the data of a file that will be named fileName; only DecryptFile on a file of
         /// that name reads it back.
         /// </summary>

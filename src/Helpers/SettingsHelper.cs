@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -42,6 +43,12 @@ namespace FingerprintReader.Helpers
         {
             get { return Path.Combine(IOHelper.GetCurrentDirectory(), "Data", "FingerprintReader.db"); }
         }
+
+        /// <summary>
+        /// The address of the product's server: the calling program's appSettings value ServerUrl,
+        /// unless the program sets another.
+        /// </summary>
+        public static string ServerUrl { get; set; } = ConfigurationManager.AppSettings["ServerUrl"] ?? "http://app.example/";
 
         /// <summary>
         /// Set by WebHelper.CheckWindowsSoftwareVersion when the server offers a newer version.

@@ -192,7 +192,7 @@ namespace FingerprintReader.Helpers
             );
             var dataBytes = Encoding.UTF8.GetBytes(strParams);
             // Create HTTP POST
-            var webRequest = WebRequest.CreateHttp(String.Format("{0}api/{1}", "http://app.example/", actionName.ToString()));
+            var webRequest = WebRequest.CreateHttp(String.Format("{0}api/{1}", SettingsHelper.ServerUrl, actionName.ToString()));
             webRequest.Method = "POST";
             webRequest.ContentType = "application/x-www-form-urlencoded";
             webRequest.ContentLength = dataBytes.Length;
@@ -219,7 +219,7 @@ namespace FingerprintReader.Helpers
         private static string ExecWebRequest(WebAction actionName, NameValueCollection postValues, byte[] fileToUpload, string uploadFileName)
         {
             string boundary = "----------------------------" + DateTime.Now.Ticks.ToString("x");
-            var webRequest = WebRequest.CreateHttp(String.Format("{0}api/{1}", "http://app.example/", actionName.ToString()));
+            var webRequest = WebRequest.CreateHttp(String.Format("{0}api/{1}", SettingsHelper.ServerUrl, actionName.ToString()));
             webRequest.ContentType = string.Format("multipart/form-data; boundary={0}", boundary);
             webRequest.Method = "POST";
             webRequest.KeepAlive = true;
