@@ -5,7 +5,7 @@ namespace FingerprintReader.Helpers
 {
     public class ApplicationLog
     {
-        public static string LogPath
+        private static string LogPath
         {
             get { return Path.Combine(IOHelper.GetCurrentDirectory(), "FingerprintReader.log"); }
         }

@@ -13,7 +13,6 @@ namespace DPUruNet
         public enum ResultCode
         {
             DP_SUCCESS,
-            DP_DEVICE_FAILURE,
         }
 
         public enum CapturePriority

@@ -15,12 +15,14 @@ namespace FingerprintReader.Tests
     {
         private const string Refusal = "Deze software kan niet worden geregistreerd.";
 
+        private static readonly string LogPath = Path.Combine(IOHelper.GetCurrentDirectory(), "FingerprintReader.log");
+
         private HttpListener server;
 
         public WebTests()
         {
             File.Delete(Path.Combine(IOHelper.GetCurrentDirectory(), "FingerprintReader.config.json"));
-            File.Delete(ApplicationLog.LogPath);
+            File.Delete(LogPath);
             SettingsHelper.ServerUrl = "http://127.0.0.1:18765/";
         }
 
@@ -96,7 +98,7 @@ namespace FingerprintReader.Tests
             // A token that can't be checked is let pass, and nothing is shown.
             Assert.True(WebHelper.ValidateToken(out err));
             Assert.Null(err);
-            Assert.Equal(4, File.ReadAllText(ApplicationLog.LogPath).Split(new[] { "WebException" }, StringSplitOptions.None).Length - 1);
+            Assert.Equal(4, File.ReadAllText(LogPath).Split(new[] { "WebException" }, StringSplitOptions.None).Length - 1);
         }
     }
 }
