@@ -38,6 +38,7 @@ namespace FingerprintReader.Controls
             base.OnMouseLeave(e);
 
             currentZone = null;
+            Invalidate();
         }
 
         protected override void OnMouseMove(MouseEventArgs e)

@@ -192,7 +192,7 @@ namespace FingerprintReader.DataAccess
 
             if (primaryKeyIsIdentity)
             {
-                sb.Append("; SELECT SCOPE_IDENTITY()");
+                sb.Append("; SELECT last_insert_rowid()");
             }
 
             // A scalar result is requested only in the identity case. Otherwise the boxed row

@@ -124,6 +124,13 @@ namespace FingerprintReader.Tests
             Assert.Equal(Cursors.Hand, imageMap.Cursor);
             Assert.NotEqual(outside.GetPixel(20, 20), inside.GetPixel(20, 20));
             Assert.Equal(outside.GetPixel(50, 50), inside.GetPixel(50, 50));
+
+            // Leaving the control must repaint it, or the highlight stays drawn.
+            var invalidated = false;
+            imageMap.CreateControl();
+            imageMap.Invalidated += (s, e) => invalidated = true;
+            FormDriver.Raise(imageMap, "OnMouseLeave", EventArgs.Empty);
+            Assert.True(invalidated);
         }
 
         [Theory]

@@ -94,6 +94,11 @@ namespace FingerprintReader.Tests
             Assert.Equal(0, SqlHelper.DeleteRecord("Person", "p2"));
             Assert.Equal(1L, SqlHelper.ExecuteSQL("SELECT COUNT(*) FROM Person WHERE Name = @0", true, new object[] { "Jan Jansen" }));
             Assert.Equal(1, SqlHelper.ExecuteSQL("DELETE FROM Person"));
+
+            // With primaryKeyIsIdentity the given _id is left out and the new key comes back.
+            SqlHelper.ExecuteSQL("CREATE TABLE Numbered (_id INTEGER PRIMARY KEY, Name TEXT)");
+            SqlHelper.InsertRecord("Numbered", false, new Dictionary<string, object> { { "_id", 41 }, { "Name", "Jan" } });
+            Assert.Equal(42, SqlHelper.InsertRecord("Numbered", true, new Dictionary<string, object> { { "_id", 1 }, { "Name", "Piet" } }));
         }
 
         [Fact]
