@@ -88,7 +88,10 @@ namespace FingerprintReader
 
         private void lblStatus_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            new LogViewer(){ Logs = statusList }.ShowDialog();
+            using (var logViewer = new LogViewer() { Logs = statusList })
+            {
+                logViewer.ShowDialog();
+            }
         }
 
         public void SetFinger(FingerModel finger)
@@ -331,11 +334,15 @@ namespace FingerprintReader
         private void DrawPicture(Bitmap bitmap)
         {
             // Runs on the UI thread for the same reason as SetStatus. The full-size bitmap is kept
-            // for export, and the picture box gets a copy scaled to its size.
+            // for export, and the picture box gets a copy scaled to its size. Only the previous
+            // copy is disposed: the previous full-size bitmap may be the caller's finger image.
             this.Invoke(new Function(delegate()
             {
+                var previousImage = pbFinger.Image;
                 currentBitmap = bitmap;
                 pbFinger.Image = new Bitmap(bitmap, pbFinger.Size);
+                if (previousImage != null)
+                    previousImage.Dispose();
                 pnlButtons.Enabled = true;
             }));
         }

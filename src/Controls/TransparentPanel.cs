@@ -35,7 +35,10 @@ namespace FingerprintReader.Controls
         {
             if (IsSemiTransparent)
             {
-                e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(100, 100, 100, 100)), ClientRectangle);
+                using (Brush brush = new SolidBrush(Color.FromArgb(100, 100, 100, 100)))
+                {
+                    e.Graphics.FillRectangle(brush, ClientRectangle);
+                }
             }
         }
     }

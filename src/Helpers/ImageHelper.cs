@@ -92,7 +92,10 @@ namespace FingerprintReader.Helpers
                 file.Directory.Create();
             if (file.Exists)
                 file.Delete();
-            ResizeImage(bitmap, newSize).Save(fileName, format);
+            using (var resized = ResizeImage(bitmap, newSize))
+            {
+                resized.Save(fileName, format);
+            }
         }
 
         public static Bitmap LoadEncryptedImage(string fileName)
