@@ -59,7 +59,7 @@ namespace FingerprintReader
 
         private void btnExport_Click(object sender, EventArgs e)
         {
-            saveFile.DefaultExt = "." + "png";
+            saveFile.DefaultExt = ".png";
             saveFile.Filter = string.Format("Vingerafdruk|*.{0}", saveFile.DefaultExt);
             saveFile.Title = "Geef een bestandnaam voor de vingerafdruk op";
 
