@@ -101,10 +101,10 @@ namespace FingerprintReader.Helpers
         {
             using (var aes = CreateAes(salt))
             {
-                aes.IV = data.Take(16).ToArray();
+                aes.IV = data.Take(aes.IV.Length).ToArray();
                 using (var decryptor = aes.CreateDecryptor())
                 {
-                    return decryptor.TransformFinalBlock(data, 16, data.Length - 16);
+                    return decryptor.TransformFinalBlock(data, aes.IV.Length, data.Length - aes.IV.Length);
                 }
             }
         }
